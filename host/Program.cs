@@ -85,7 +85,7 @@ public static class Host
             return false;
         }
 
-        button.onClick.Invoke();
+        Player.Guard(button.onClick.Invoke);
         Player.Step();
         return true;
     }

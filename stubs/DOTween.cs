@@ -69,7 +69,7 @@ namespace DG.Tweening
             setter(Vector3.Lerp(start, end, t));
             if (t < 1) return;
             killed = true;
-            onComplete?.Invoke();
+            if (onComplete != null) Player.Guard(() => onComplete());
         }
     }
 

@@ -91,7 +91,7 @@ namespace DragonBones
             var e = new EventObject {type = EventObject.FRAME_EVENT, name = mAnimation.pending.Dequeue()};
             if (listeners.TryGetValue(EventObject.FRAME_EVENT, out var list))
                 foreach (var l in list.ToList())
-                    l(EventObject.FRAME_EVENT, e);
+                    Player.Guard(() => l(EventObject.FRAME_EVENT, e));
         }
     }
 }

@@ -522,7 +522,20 @@ namespace UnityEngine
                 methods[(type, name)] = m;
             }
 
-            m?.Invoke(target, null);
+            if (m != null) Guard(() => m.Invoke(target, null));
+        }
+
+        /// <summary>Runs a script's callback; what it throws is logged and the player goes on, as in Unity.</summary>
+        public static void Guard(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e is TargetInvocationException t ? t.InnerException : e);
+            }
         }
 
         /// <summary>

@@ -11,8 +11,19 @@ using Xunit;
 /// <summary>Starts the game as the host does and reads the screen as `show` does.</summary>
 public abstract class GameTest
 {
+    private static readonly System.Collections.Generic.List<string> errors = new System.Collections.Generic.List<string>();
+
+    static GameTest() => Application.logMessageReceived += (message, trace, type) =>
+    {
+        if (type == LogType.Error) errors.Add(message);
+    };
+
+    /// <summary>What the scripts threw or logged as errors since the start.</summary>
+    protected static void NoErrors() => Assert.Empty(errors);
+
     protected static void Start(bool sdk = false, bool net = true)
     {
+        errors.Clear();
         AppConfig.USE_SDK = sdk;
         Application.internetReachability = net ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
         Host.Boot();
