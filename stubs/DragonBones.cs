@@ -86,7 +86,7 @@ namespace DragonBones
         {
             if (mAnimation.pending.Count == 0) return;
             mAnimation.wait += Time.deltaTime * mAnimation.timeScale;
-            if (mAnimation.wait < Animation.Span) return;
+            if (mAnimation.wait < Animation.Span - 1e-4f) return;
             mAnimation.wait -= Animation.Span;
             var e = new EventObject {type = EventObject.FRAME_EVENT, name = mAnimation.pending.Dequeue()};
             if (listeners.TryGetValue(EventObject.FRAME_EVENT, out var list))

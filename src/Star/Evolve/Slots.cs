@@ -72,6 +72,20 @@ namespace Star.Evolve
 			gameModel = this.GetModel<GameModel>();
 			BtnClose.onClick.AddListener(CloseSelf);
 			BtnStart.onClick.AddListener(DoSlots);
+			// Each listener is added once, so one spin's events reach each of them once.
+			zhuanpan.gameObject.GetComponent<UnityArmatureComponent>().AddDBEventListener("frameEvent", (type, eventObject) =>
+			{
+				if (eventObject.name.Equals("end"))
+					EndSlots();
+			});
+			// The outcome animation fires "texiao" to start the effect, and the effect's own "end"
+			// event finishes the spin in CompleteListener.
+			zhuanpan.gameObject.GetComponent<UnityArmatureComponent>().AddDBEventListener("frameEvent", MoneyListener);
+			effect.GetComponent<UnityArmatureComponent>().AddDBEventListener("frameEvent", (s, eventObject) =>
+			{
+				if (eventObject.name.Equals("end"))
+					CompleteListener();
+			});
 		}
 
 		private void DoSlots()
@@ -90,14 +104,6 @@ namespace Star.Evolve
 			{
 				rs = RandomManager.Instance.NextInt(2);
 			}
-
-			// A new listener is added on every spin and none is removed here, so the same armature
-			// gains one more "end" handler per press.
-			targetArmatureComponent.AddDBEventListener("frameEvent", (type, eventObject) =>
-			{
-				if (eventObject.name.Equals("end"))
-					EndSlots();
-			});
 		}
 
 		private void EndSlots()
@@ -115,9 +121,6 @@ namespace Star.Evolve
 					targetArmatureComponent.animation.Play("shijian", 1);
 					break;	
 			}
-			// The outcome animation fires "texiao" to start the effect, and the effect's own "end"
-			// event finishes the spin in CompleteListener.
-			targetArmatureComponent.AddDBEventListener("frameEvent", MoneyListener);
 		}
 
 		private void MoneyListener(string type, EventObject eventobject)
@@ -127,11 +130,6 @@ namespace Star.Evolve
 				effect.gameObject.SetActive(true);
 				UnityArmatureComponent targetArmatureComponent = effect.GetComponent<UnityArmatureComponent>();
 				targetArmatureComponent.animation.Play("kaishi", 1);
-				targetArmatureComponent.AddDBEventListener("frameEvent", (s, eventObject) =>
-				{
-					if (eventObject.name.Equals("end"))
-						CompleteListener();
-				});
 			}
 		}
 
