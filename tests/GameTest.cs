@@ -13,9 +13,12 @@ public abstract class GameTest
 {
     private static readonly System.Collections.Generic.List<string> errors = new System.Collections.Generic.List<string>();
 
+    /// <summary>What Debug.Log printed since the start.</summary>
+    protected static readonly System.Collections.Generic.List<string> Logs = new System.Collections.Generic.List<string>();
+
     static GameTest() => Application.logMessageReceived += (message, trace, type) =>
     {
-        if (type == LogType.Error) errors.Add(message);
+        (type == LogType.Error ? errors : Logs).Add(message);
     };
 
     /// <summary>What the scripts threw or logged as errors since the start.</summary>
@@ -24,6 +27,7 @@ public abstract class GameTest
     protected static void Start(bool sdk = false, bool net = true)
     {
         errors.Clear();
+        Logs.Clear();
         AppConfig.USE_SDK = sdk;
         Application.internetReachability = net ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
         Host.Boot();
