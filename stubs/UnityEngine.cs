@@ -71,19 +71,11 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) => o != null && !o.destroyed;
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            var go = original as GameObject ?? ((Component) (Object) original).gameObject;
-            var clone = Player.Clone(go, go.transform.position, go.transform.rotation);
-            return original is GameObject ? (T) (Object) clone : (T) (Object) clone.GetComponent(original.GetType());
-        }
+        public static GameObject Instantiate(GameObject original) =>
+            Player.Clone(original, original.transform.position, original.transform.rotation);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var go = original as GameObject ?? ((Component) (Object) original).gameObject;
-            var clone = Player.Clone(go, position, rotation);
-            return original is GameObject ? (T) (Object) clone : (T) (Object) clone.GetComponent(original.GetType());
-        }
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) =>
+            Player.Clone(original, position, rotation);
 
         public static void Destroy(Object obj)
         {
@@ -285,7 +277,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Player.deltaTime;
-        public static float time => Player.time;
     }
 
     public static class Screen

@@ -144,9 +144,7 @@ public class MainTests : GameTest
         }
 
         Assert.Contains("| 初始化失败", output.ToString());
-        var init = Player.Roots.GetEnumerator();
-        init.MoveNext();
-        var initGame = init.Current.GetComponent<InitGame>();
+        var initGame = System.Linq.Enumerable.First(Player.Roots).GetComponent<InitGame>();
         Host.End();
         Assert.Empty(Player.Roots);
         Assert.Null(typeof(InitGame).GetField("loader", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(initGame));

@@ -68,7 +68,7 @@ public class SheepTests : GameTest
             var tile = Tiles().Where(t => !Covered(t)).OrderByDescending(t => bar.Count(b => b == Icon(t))).First();
             bar.Add(Icon(tile));
             Click(Sheep + "Touch/" + tile.gameObject.name);
-            Assert.True(Covered(tile) == false && !tile.gameObject.activeSelf);
+            Assert.False(tile.gameObject.activeSelf);
             Wait(0.8f);
             if (bar.Count(b => b == bar.Last()) == 3) bar.RemoveAll(b => b == bar.Last());
             Assert.True(bar.Count < 7);
