@@ -215,7 +215,7 @@ namespace UnityEngine
         {
             if (!includeInactive && !gameObject.activeInHierarchy) yield break;
             yield return this;
-            foreach (var child in children.ToList())
+            foreach (var child in children)
             foreach (var t in child.SelfAndDescendants(includeInactive))
                 yield return t;
         }
@@ -541,7 +541,6 @@ namespace UnityEngine
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
                 CopyFields(pair.Key, pair.Value, map);
             clone.transform.SetPositionAndRotation(position, rotation);
-            clone.inScene = true;
             roots.Add(clone);
             foreach (var t in clone.transform.SelfAndDescendants(true)) t.gameObject.inScene = true;
             if (clone.activeSelf) Wake(clone);
