@@ -80,6 +80,7 @@ public class SheepTests : GameTest
         Assert.Equal(1, Model.UpItems.Values.Sum(u => u.level));
         Assert.True(Shown(Main + "EraBg/era_4") && !Shown(Main + "EraBg/era_1"));
         Assert.Equal("icon_huobi_4", Sprite(Main + "icon"));
+        Assert.Equal("力量部落", Text(Main + "NowEra"));
         Assert.Equal("拳套", Text(Main + "list_0/cell_0/Name"));
         Assert.Equal("LV:0", Text(Main + "list_0/cell_9/Lv"));
 

@@ -101,8 +101,6 @@ namespace Star.Evolve
 				marks[i] = btns.Find("btn_" + i).gameObject;
 			}
 
-			NowEra.text = DataEra.getData((int) gameModel.Era).getName();
-
 			develop = list_0.GetComponent<ScrollGridVertical>();
 			// nowMultiply starts at 0, so this first call selects ×1.
 			ShowMultiply();
@@ -253,6 +251,7 @@ namespace Star.Evolve
 			// An era change hides the challenge button until the next level change checks it
 			// again.
 			BtnSheep.gameObject.SetActive(false);
+			NowEra.text = DataEra.getData((int) gameModel.Era).getName();
 			headImg.sprite = AtlasManager.Instance.GetIcon(DataEra.getData(gameModel.Era).getHead());
 			icon.sprite    = AtlasManager.Instance.GetIcon(DataEra.getData(gameModel.Era).getIcon());
 			UpIcon.sprite = AtlasManager.Instance.GetIcon(DataEra.getData(gameModel.Era).getIcon());
