@@ -18,7 +18,6 @@ public class GameModel : AbstractModel
     protected override void OnInit()
     {
         var db = this.GetUtility<DataBase>();
-        db.DeleteAll();
         // Defaults are written first, so the loads below always find their keys.
         if (!db.HasKey("Money"))
         {

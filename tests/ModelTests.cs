@@ -62,6 +62,20 @@ public class ModelTests : GameTest
     }
 
     [Fact]
+    public void CoinsAndUpgradesAreKeptOverARestart()
+    {
+        Start();
+        Send(new CMD_AddMoney(1000));
+        Send(new CMD_UpLevel(2, 1));
+        var speed = Model.TotalSpeed;
+        // The next start of the game, with the saved prefs.
+        GameArchitecture.Interface.Deinit();
+        Assert.Equal(1000 - (long) DataUp.getData(1, 2).getCost(), Model.Money.Value);
+        Assert.Equal(1, Model.UpItems["2"].level);
+        Assert.Equal(speed, Model.TotalSpeed, 6);
+    }
+
+    [Fact]
     public void DataBaseKeepsALongBeyondInt()
     {
         Start();

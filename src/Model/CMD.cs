@@ -147,6 +147,7 @@ namespace Model
                 // about 12.1 at level 2.
                 up.speed *= 1.1f;
             }
+            this.GetUtility<DataBase>().SaveString("UpItems",JsonMapper.ToJson(model.UpItems));
             
             this.SendCommand<CMD_UpdateTotalSpeed>();
             this.SendEvent<Event_LvChanged>();
