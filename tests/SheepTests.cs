@@ -98,6 +98,29 @@ public class SheepTests : GameTest
         NoErrors();
     }
 
+    [Theory]
+    [InlineData(new[] {1, 1, 2, 2, 1, 2}, 0)]
+    [InlineData(new[] {1, 1, 3, 4, 5, 1, 6}, 4)]
+    public void TilesLandingWhileThreeAreClearedMatchAndFillTheBarOnTheirOwn(int[] deal, int left)
+    {
+        ReachTheOffer();
+        Click(Notice + "BtnYes");
+        // A clearing that lasts longer than a flight, so the last tile lands during it.
+        Find(Sheep + "Use/Btn_Tmp/effect").GetComponent<DragonBones.UnityArmatureComponent>().events = "kaishi:a,kaishi:b,kaishi:c,kaishi:d,kaishi:end";
+        var tiles = Tiles().OrderBy(t => Covered(t)).Take(deal.Length).ToList();
+        for (var i = 0; i < deal.Length; i++) tiles[i].Find("icon").GetComponent<Image>().sprite = AtlasManager.Instance.GetIcon("icon_huobi_" + deal[i]);
+        foreach (var tile in tiles)
+        {
+            Click(Sheep + "Touch/" + tile.gameObject.name);
+            Wait(0.6f);
+        }
+
+        Wait(2);
+        Assert.Equal(left, Find(Sheep + "Use").GetComponentsInChildren<Transform>().Count(t => t.parent.gameObject.name == "Use"));
+        Assert.False(Shown("Common/NoticeTips"));
+        NoErrors();
+    }
+
     [Fact]
     public void SevenInTheBarWithNoThreeAlikeLoses()
     {

@@ -234,14 +234,22 @@ namespace Star.Evolve
         private void CheckDelete()
         {
             // Scans for the first run of three identical icons next to each other. Matching icons
-            // are always grouped, so a run marks a match.
+            // are always grouped, so a run marks a match. Tiles whose effect already plays are
+            // being removed: they break a run and do not count towards a full bar.
             var lastIcon = "";
             var selectIndex = -1;
             var lastCount = 0;
+            var removing = 0;
             
             for(int i=0;i<listUse.Count;i++)
             {
-                if(i==0)
+                if(listUse[i].transform.Find("effect").gameObject.activeSelf)
+                {
+                    removing++;
+                    lastIcon = "";
+                    lastCount = 0;
+                }
+                else if(i==0)
                 {
                     lastIcon=listUse[i].transform.Find("icon").gameObject.GetComponent<Image>().sprite.name;
                     lastCount = 1;
@@ -317,7 +325,7 @@ namespace Star.Evolve
             {
                 // A full bar of seven with no match loses; confirming the notice only closes this
                 // panel.
-                if(listUse.Count >= 7)
+                if(listUse.Count - removing >= 7)
                 {
                     Singleton<WindowManager>.Instance.OpenUI<NoticeTips>(new NoticeTipsData()
                     {
