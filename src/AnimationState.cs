@@ -39,10 +39,10 @@ public class AnimationState : MonoBehaviour
     private void SetHit()
     {
         obj.transform.DOLocalMove(seats[0], 0);
-        var scaleX = seats[0].x;
+        var fromX = seats[0].x;
         // Facing rule: rotate 180 on Y when the target x is less than the start x. reverse inverts
         // the rule.
-        var left = seats[1].x < scaleX;
+        var left = seats[1].x < fromX;
         left = reverse ? !left : left;
         obj.transform.DOLocalRotate(new Vector3(0, left ? 180 : 0), 0);
         obj.GetComponent<UnityArmatureComponent>().animation.Play("zou");
@@ -52,8 +52,8 @@ public class AnimationState : MonoBehaviour
     private void WaitHit()
     {
         obj.GetComponent<UnityArmatureComponent>().animation.Play(daiji[0]);
-        var scaleX = seats[2].x;
-        var left = seats[3].x < scaleX;
+        var fromX = seats[2].x;
+        var left = seats[3].x < fromX;
         left = reverse ? !left : left;
         hit.transform.DOLocalRotate(new Vector3(0, left ? 180 : 0), 0);
         hit.GetComponent<UnityArmatureComponent>().animation.Play("zou");
@@ -73,8 +73,8 @@ public class AnimationState : MonoBehaviour
         obj.GetComponent<UnityArmatureComponent>().animation.Play("si");
         //复活
         obj.transform.DOLocalMove(seats[2], 5).OnComplete(SetHit);
-        var scaleX = seats[3].x;
-        var left = seats[2].x < scaleX;
+        var fromX = seats[3].x;
+        var left = seats[2].x < fromX;
         left = reverse ? !left : left;
         hit.transform.DOLocalRotate(new Vector3(0, left ? 180 : 0), 0);
         hit.GetComponent<UnityArmatureComponent>().animation.Play("zou");

@@ -65,7 +65,7 @@ public static class CodeHelper
         }
     }
 
-    public static void OnDestory()
+    public static void OnDestroy()
     {
         if (loader != null)
         {

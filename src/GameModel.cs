@@ -44,9 +44,9 @@ public class GameModel : AbstractModel
             db.SaveLong("Money", newCount);
             this.SendEvent<Event_MoneyChanged>();
         });
-        Era.Register(newCount =>
+        Era.Register(newEra =>
         {
-            db.SaveInt("Era", newCount);
+            db.SaveInt("Era", newEra);
         });
 
 

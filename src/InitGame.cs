@@ -129,6 +129,6 @@ public class InitGame : MonoBehaviour
         // Returns the loader to its cache; nulling it prevents later use.
         loader.Recycle2Cache();
         loader = null;
-        CodeHelper.OnDestory();
+        CodeHelper.OnDestroy();
     }
 }

@@ -16,10 +16,10 @@ public class MultiKeyDictionary
                 this.Add(key, new Dictionary<T2, T3>());
             }
 
-            Dictionary<T2, T3> testtest;
+            Dictionary<T2, T3> inner;
 
-            this.TryGetValue(key, out testtest);
-            return testtest;
+            this.TryGetValue(key, out inner);
+            return inner;
         }
     }
 
@@ -28,13 +28,13 @@ public class MultiKeyDictionary
     /// </summary>
     public bool ContainsKey(T1 key1, T2 key2)
     {
-        Dictionary<T2, T3> dD2;
-        TryGetValue(key1, out dD2);
-        if (dD2 == null)
+        Dictionary<T2, T3> inner;
+        TryGetValue(key1, out inner);
+        if (inner == null)
         {
             return false;
         }
 
-        return dD2.ContainsKey(key2);
+        return inner.ContainsKey(key2);
     }
 }

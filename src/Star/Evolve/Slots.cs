@@ -63,7 +63,7 @@ namespace Star.Evolve
 			}
 		}
 		private GameModel gameModel;
-		private int rs;
+		private int outcome;
 
 		protected override void OnInit(IUIData uiData = null)
 		{
@@ -80,7 +80,7 @@ namespace Star.Evolve
 			});
 			// The outcome animation fires "texiao" to start the effect, and the effect's own "end"
 			// event finishes the spin in CompleteListener.
-			zhuanpan.gameObject.GetComponent<UnityArmatureComponent>().AddDBEventListener("frameEvent", MoneyListener);
+			zhuanpan.gameObject.GetComponent<UnityArmatureComponent>().AddDBEventListener("frameEvent", EffectListener);
 			effect.GetComponent<UnityArmatureComponent>().AddDBEventListener("frameEvent", (s, eventObject) =>
 			{
 				if (eventObject.name.Equals("end"))
@@ -97,19 +97,19 @@ namespace Star.Evolve
 			targetArmatureComponent.animation.Play("kaishi", 1);
 			// Outcome 0 is a battle, 1 is coins, 2 to 9 an event. With a 0-9 roll that is 10%, 10%
 			// and 80%.
-			rs = RandomManager.Instance.NextInt(10);
+			outcome = RandomManager.Instance.NextInt(10);
 			// Past the first era the event outcome is re-rolled to 0 or 1, so later eras only ever
 			// get a battle or coins, 50% each.
-			if (rs >= 2 && gameModel.Era.Value > 1)
+			if (outcome >= 2 && gameModel.Era.Value > 1)
 			{
-				rs = RandomManager.Instance.NextInt(2);
+				outcome = RandomManager.Instance.NextInt(2);
 			}
 		}
 
 		private void EndSlots()
 		{
 			UnityArmatureComponent targetArmatureComponent = zhuanpan.gameObject.GetComponent<UnityArmatureComponent>();
-			switch (rs)
+			switch (outcome)
 			{
 				case 0:
 					targetArmatureComponent.animation.Play("zhandou", 1);
@@ -123,7 +123,7 @@ namespace Star.Evolve
 			}
 		}
 
-		private void MoneyListener(string type, EventObject eventobject)
+		private void EffectListener(string type, EventObject eventobject)
 		{
 			if (eventobject.name.Equals("texiao"))
 			{
@@ -138,7 +138,7 @@ namespace Star.Evolve
 			// The start button is enabled again before branching, because the coin branch keeps
 			// this panel open for another spin.
 			BtnStart.enabled = true;
-			switch (rs)
+			switch (outcome)
 			{
 				case 0:
 					CloseSelf();

@@ -38,7 +38,7 @@ namespace Star.Evolve
         /// Fly-in tweens still running. They are paused while a landing tile is inserted and
         /// resumed afterwards.
         /// </summary>
-        private List<Tweener> ts = new List<Tweener>();
+        private List<Tweener> tweens = new List<Tweener>();
 
         protected override void ClearUIComponents()
         {
@@ -119,7 +119,7 @@ namespace Star.Evolve
         {
             // Called once per init. Because btns is never cleared, initialising the same panel
             // again would add duplicate keys.
-            GetChildern(Touch.gameObject, false).ForEach(obj =>
+            GetChildren(Touch.gameObject, false).ForEach(obj =>
             {
                 btns.Add(obj.name,obj);
             });
@@ -192,13 +192,13 @@ namespace Star.Evolve
                     clone.SetActive(true);
                     // Slot x is -520 + 170 * index, so slot 0 sits at -520 and slot 6 at 500.
                     Tweener t = clone.gameObject.transform.DOLocalMove(new Vector3(-520+170*index,0,0),0.5f);
-                    ts.Add(t);
+                    tweens.Add(t);
                     
                     t.OnComplete(() =>
                     {
-                        ts.Remove(t);
+                        tweens.Remove(t);
                         //动画只能排队 否则setIndex不准
-                        foreach (Tweener item in ts)
+                        foreach (Tweener item in tweens)
                         {
                             if(item.IsPlaying())
                             {
@@ -309,7 +309,7 @@ namespace Star.Evolve
                             else
                             {
                                 //继续动画
-                                foreach (Tweener item in ts)
+                                foreach (Tweener item in tweens)
                                 {
                                     if(!item.IsPlaying())
                                     {
@@ -334,7 +334,7 @@ namespace Star.Evolve
                     });
                 }
                 //继续动画
-                foreach (Tweener item in ts)
+                foreach (Tweener item in tweens)
                 {
                     if(!item.IsPlaying())
                     {
@@ -360,7 +360,7 @@ namespace Star.Evolve
             {
                 return false;
             }
-            if(ts.Count>0)
+            if(tweens.Count>0)
             {
                 return false;
             }
@@ -368,7 +368,7 @@ namespace Star.Evolve
         }
         
         //获取所有子节点
-        private List<GameObject> GetChildern(GameObject obj, bool init = false)
+        private List<GameObject> GetChildren(GameObject obj, bool init = false)
         {
             
             List<GameObject> list = new List<GameObject>();
