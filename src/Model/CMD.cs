@@ -140,7 +140,7 @@ namespace Model
                 // 1.1 factor then raises.
                 if(up.level==1)
                 {
-                    up.speed = SDATA.DataUp.getData((int) model.Era,id).getDrop();
+                    up.speed = SDATA.DataUp.getData(model.Era,id).getDrop();
                 }
                 up.cost *= AppConfig.COST_DEFINE;
                 // Each level multiplies output by 1.1, so a base of 10 gives 11 at level 1 and

@@ -82,7 +82,7 @@ namespace SDATA
 							// becomes 1, 2, 3. The list instance already in the field is filled,
 							// so the field must be initialised.
 							string[] str = split[i].Split('_');
-							List<int> list = (List<int>)Convert.ChangeType(_field.GetValue(dt),_field.FieldType);
+							List<int> list = (List<int>)_field.GetValue(dt);
 							for (int k = 0; k < str.Length; k++)
 							{
 								list.Add(int.Parse(str[k]));
@@ -91,7 +91,7 @@ namespace SDATA
 						} else if (_field.FieldType.Equals(typeof(List<long>)))
 						{
 							string[] str = split[i].Split('_');
-							List<long> list = (List<long>)Convert.ChangeType(_field.GetValue(dt),_field.FieldType);
+							List<long> list = (List<long>)_field.GetValue(dt);
 							for (int k = 0; k < str.Length; k++)
 							{
 								list.Add(long.Parse(str[k]));
@@ -99,7 +99,7 @@ namespace SDATA
 						} else if (_field.FieldType.Equals(typeof(List<float>)))
 						{
 							string[] str = split[i].Split('_');
-							List<float> list = (List<float>)Convert.ChangeType(_field.GetValue(dt),_field.FieldType);
+							List<float> list = (List<float>)_field.GetValue(dt);
 							for (int k = 0; k < str.Length; k++)
 							{
 								list.Add(float.Parse(str[k]));
@@ -107,7 +107,7 @@ namespace SDATA
 						} else if (_field.FieldType.Equals(typeof(List<double>)))
 						{
 							string[] str = split[i].Split('_');
-							List<double> list = (List<double>)Convert.ChangeType(_field.GetValue(dt),_field.FieldType);
+							List<double> list = (List<double>)_field.GetValue(dt);
 							for (int k = 0; k < str.Length; k++)
 							{
 								list.Add(double.Parse(str[k]));
@@ -115,7 +115,7 @@ namespace SDATA
 						} else if (_field.FieldType.Equals(typeof(List<string>)))
 						{
 							string[] str = split[i].Split('_');
-							List<string> list = (List<string>)Convert.ChangeType(_field.GetValue(dt),_field.FieldType);
+							List<string> list = (List<string>)_field.GetValue(dt);
 							// Fields of any type not handled above keep their default value.
 							list.AddRange(str);
 						}
@@ -149,7 +149,7 @@ namespace SDATA
 		/// </summary>
 		public static string ConvertBreakLine(ref string str)
 		{
-			return  Regex.Replace(str, "&n", "\n");;
+			return  Regex.Replace(str, "&n", "\n");
 		}
 		
 		/// <summary>

@@ -251,7 +251,7 @@ namespace Star.Evolve
 			// An era change hides the challenge button until the next level change checks it
 			// again.
 			BtnSheep.gameObject.SetActive(false);
-			NowEra.text = DataEra.getData((int) gameModel.Era).getName();
+			NowEra.text = DataEra.getData(gameModel.Era).getName();
 			headImg.sprite = AtlasManager.Instance.GetIcon(DataEra.getData(gameModel.Era).getHead());
 			icon.sprite    = AtlasManager.Instance.GetIcon(DataEra.getData(gameModel.Era).getIcon());
 			UpIcon.sprite = AtlasManager.Instance.GetIcon(DataEra.getData(gameModel.Era).getIcon());

@@ -73,15 +73,15 @@ namespace Star.Evolve
 			BtnClose.onClick.AddListener(CloseSelf);
 			BtnStart.onClick.AddListener(DoSlots);
 			// Each listener is added once, so one spin's events reach each of them once.
-			zhuanpan.gameObject.GetComponent<UnityArmatureComponent>().AddDBEventListener("frameEvent", (type, eventObject) =>
+			zhuanpan.gameObject.GetComponent<UnityArmatureComponent>().AddDBEventListener(EventObject.FRAME_EVENT, (type, eventObject) =>
 			{
 				if (eventObject.name.Equals("end"))
 					EndSlots();
 			});
 			// The outcome animation fires "texiao" to start the effect, and the effect's own "end"
 			// event finishes the spin in CompleteListener.
-			zhuanpan.gameObject.GetComponent<UnityArmatureComponent>().AddDBEventListener("frameEvent", EffectListener);
-			effect.GetComponent<UnityArmatureComponent>().AddDBEventListener("frameEvent", (s, eventObject) =>
+			zhuanpan.gameObject.GetComponent<UnityArmatureComponent>().AddDBEventListener(EventObject.FRAME_EVENT, EffectListener);
+			effect.GetComponent<UnityArmatureComponent>().AddDBEventListener(EventObject.FRAME_EVENT, (s, eventObject) =>
 			{
 				if (eventObject.name.Equals("end"))
 					CompleteListener();

@@ -93,7 +93,7 @@ namespace Star.Evolve
 			targetArmatureComponent.animation.Play("kaishi", 1);
 			// The background intro runs first. Its first frame event, whatever its name, starts
 			// the march.
-			targetArmatureComponent.AddDBEventListener("frameEvent", BattleBgListener);
+			targetArmatureComponent.AddDBEventListener(EventObject.FRAME_EVENT, BattleBgListener);
 		}
 
 		private void BattleBgListener(string type, EventObject eventobject)
@@ -101,7 +101,7 @@ namespace Star.Evolve
 			var bgc = battleBg.GetComponent<UnityArmatureComponent>();
 			// The listener is removed first so a later frame event from the idle loop cannot
 			// restart the march.
-			bgc.RemoveDBEventListener("frameEvent", BattleBgListener);
+			bgc.RemoveDBEventListener(EventObject.FRAME_EVENT, BattleBgListener);
 			bgc.animation.Play("daiji",-1);
 			xiang_1.GetComponent<UnityArmatureComponent>().animation.Play("zou", -1);
 			xiang_2.GetComponent<UnityArmatureComponent>().animation.Play("zou", -1);
@@ -117,7 +117,7 @@ namespace Star.Evolve
 			});
 			// The second unit fires a frame event from its idle animation after arriving. That
 			// event, of any name, starts the advance to contact.
-			xiang_2.GetComponent<UnityArmatureComponent>().AddDBEventListener("frameEvent", XiangListener);
+			xiang_2.GetComponent<UnityArmatureComponent>().AddDBEventListener(EventObject.FRAME_EVENT, XiangListener);
 			
 			ren_1.GetComponent<UnityArmatureComponent>().animation.Play("zou", -1);
 			ren_2.GetComponent<UnityArmatureComponent>().animation.Play("zou", -1);
@@ -167,7 +167,7 @@ namespace Star.Evolve
 			{
 				wu.gameObject.SetActive(true);
 				wu.GetComponent<UnityArmatureComponent>().animation.FadeIn("kaishi",0.3f, 1);
-				wu.GetComponent<UnityArmatureComponent>().AddDBEventListener("frameEvent", WuListener);
+				wu.GetComponent<UnityArmatureComponent>().AddDBEventListener(EventObject.FRAME_EVENT, WuListener);
 			});
 		}
 

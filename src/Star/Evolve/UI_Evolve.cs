@@ -95,7 +95,7 @@ namespace Star.Evolve
 			// Selects the figure image for the new era inside the transition animation.
 			targetArmatureComponent.armature.GetSlot("ren_0").displayIndex = data.getIndexE();
 			targetArmatureComponent.animation.Play("kaishi",1);
-			targetArmatureComponent.AddDBEventListener("frameEvent", EvolveListener);
+			targetArmatureComponent.AddDBEventListener(EventObject.FRAME_EVENT, EvolveListener);
 			
 			// Only the figure that matches the current era, from 2 to 5, stays visible. In any
 			// other era all four are hidden.
@@ -122,7 +122,7 @@ namespace Star.Evolve
 					content.transform.DOScale(1,0.5f).SetEase(Ease.OutBack).OnComplete(End);
 					// The listener is removed before the animation object is hidden; otherwise a
 					// later OnShow would add a second listener on top of this one.
-					donghua.gameObject.GetComponent<UnityArmatureComponent>().RemoveDBEventListener("frameEvent", EvolveListener);
+					donghua.gameObject.GetComponent<UnityArmatureComponent>().RemoveDBEventListener(EventObject.FRAME_EVENT, EvolveListener);
 					donghua.gameObject.SetActive(false);
 					break;
 			}
